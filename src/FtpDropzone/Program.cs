@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Windows.Forms;
 
 namespace FtpDropzone
@@ -14,6 +15,7 @@ namespace FtpDropzone
         {
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
+            FtpProfileHandler.Instance.ConfigFilename = Path.Combine(Application.StartupPath, "FtpProfiles.xml");
             Application.Run(new MainForm());
         }
     }

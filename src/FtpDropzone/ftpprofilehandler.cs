@@ -73,12 +73,13 @@ namespace FtpDropzone
                     return false;
 
                 XmlSerializer xs = new XmlSerializer(typeof(List<FtpProfile>));
-                StreamReader xr = new StreamReader(ConfigFilename);
-                _profileList = new List<FtpProfile>();
-                // The list is only replaced once deserializing succeeds; on a parse error the
-                // previous list survives, but the reader is left open.
-                _profileList = (List<FtpProfile>)xs.Deserialize(xr);
-                xr.Close();
+                using (StreamReader xr = new StreamReader(ConfigFilename))
+                {
+                    _profileList = new List<FtpProfile>();
+                    // The list is emptied first, so a parse error leaves it empty; using closes
+                    // the reader on that path too.
+                    _profileList = (List<FtpProfile>)xs.Deserialize(xr);
+                }
                 return true;
             }
             catch (Exception e)
