@@ -38,26 +38,23 @@ namespace FtpDropzone.Tests
             return profile;
         }
 
+        private static string Fields(FtpProfile profile)
+        {
+            return String.Join("|", profile.ProfileName, profile.Host, profile.Port, profile.Username, profile.Password, profile.RemoteDirectory);
+        }
+
         [Fact]
         public void WriteThenReadGivesBackEveryField()
         {
-            handler.Add(MakeProfile("one", 2121));
-            handler.Add(MakeProfile("two", 21));
+            FtpProfile[] profiles = { MakeProfile("one", 2121), MakeProfile("two", 21) };
+            handler.Add(profiles[0]);
+            handler.Add(profiles[1]);
             Assert.True(handler.WriteXML());
             handler.Clear();
 
             Assert.True(handler.ReadXML());
 
-            Assert.Equal(2, handler.Count);
-            foreach (FtpProfile expected in new[] { MakeProfile("one", 2121), MakeProfile("two", 21) })
-            {
-                FtpProfile read = handler.GetProfile(expected.ProfileName);
-                Assert.Equal(expected.Host, read.Host);
-                Assert.Equal(expected.Port, read.Port);
-                Assert.Equal(expected.Username, read.Username);
-                Assert.Equal(expected.Password, read.Password);
-                Assert.Equal(expected.RemoteDirectory, read.RemoteDirectory);
-            }
+            Assert.Equal(profiles.Select(Fields), handler.Select(Fields));
         }
 
         [Fact]
