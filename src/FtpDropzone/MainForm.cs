@@ -1,6 +1,9 @@
 using System;
 using System.Drawing;
+using System.IO;
+using System.Threading;
 using System.Windows.Forms;
+using Tools;
 
 namespace FtpDropzone
 {
@@ -14,6 +17,7 @@ namespace FtpDropzone
         private PropertyGrid profileGrid = new PropertyGrid();
         private Label dropLabel = new Label();
         private ListBox statusList = new ListBox();
+        private FtpUploader uploader = new FtpUploader(new Logging(Path.Combine(Application.StartupPath, "Log.txt")));
 
         public MainForm()
         {
@@ -53,6 +57,12 @@ namespace FtpDropzone
             dropLabel.Dock = DockStyle.Top;
             dropLabel.Height = 120;
             statusList.Dock = DockStyle.Fill;
+            foreach (Control dropZone in new Control[] { dropLabel, statusList })
+            {
+                dropZone.AllowDrop = true;
+                dropZone.DragEnter += OnDragEnter;
+                dropZone.DragDrop += OnDragDrop;
+            }
 
             // Docking lays out the last added first, so the filling list comes first.
             Controls.AddRange(new Control[] { statusList, dropLabel, profileGrid, toolbar });
@@ -67,6 +77,34 @@ namespace FtpDropzone
         private FtpProfile SelectedProfile
         {
             get { return FtpProfileHandler.Instance.GetProfile(profileBox.SelectedItem as string); }
+        }
+
+        private void OnDragEnter(object sender, DragEventArgs e)
+        {
+            e.Effect = e.Data.GetDataPresent(DataFormats.FileDrop) ? DragDropEffects.Copy : DragDropEffects.None;
+        }
+
+        /// <summary>
+        /// Uploads each dropped file under the selected profile off the UI thread, adding its status
+        /// line to the list when done.
+        /// </summary>
+        private void OnDragDrop(object sender, DragEventArgs e)
+        {
+            FtpProfile profile = SelectedProfile;
+            if (profile == null)
+            {
+                MessageBox.Show("Please select or create a profile first.");
+                return;
+            }
+            foreach (string filename in (string[])e.Data.GetData(DataFormats.FileDrop))
+            {
+                FtpJob job = new FtpJob(profile, filename);
+                ThreadPool.QueueUserWorkItem(delegate
+                {
+                    string line = uploader.Upload(job);
+                    BeginInvoke(new Action(delegate { statusList.Items.Add(line); }));
+                });
+            }
         }
 
         private static Button MakeButton(string text, EventHandler click)
