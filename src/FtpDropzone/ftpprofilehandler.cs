@@ -75,9 +75,8 @@ namespace FtpDropzone
                 XmlSerializer xs = new XmlSerializer(typeof(List<FtpProfile>));
                 using (StreamReader xr = new StreamReader(ConfigFilename))
                 {
-                    _profileList = new List<FtpProfile>();
-                    // The list is emptied first, so a parse error leaves it empty; using closes
-                    // the reader on that path too.
+                    // The list is only replaced once deserializing succeeds; on a parse error the
+                    // previous list survives, and using closes the reader on that path too.
                     _profileList = (List<FtpProfile>)xs.Deserialize(xr);
                 }
                 return true;

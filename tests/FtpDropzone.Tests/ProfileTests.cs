@@ -68,6 +68,21 @@ namespace FtpDropzone.Tests
         }
 
         [Fact]
+        public void ReadOfBrokenFileLeavesItFreeToSave()
+        {
+            File.WriteAllText(configFilename, "<ArrayOfFtpProfile>");
+            using (Timer closer = new Timer())
+            {
+                // Closes the message boxes that report the errors.
+                closer.Tick += delegate { Application.OpenForms[0].Close(); };
+                closer.Start();
+
+                Assert.False(handler.ReadXML());
+                Assert.True(handler.WriteXML());
+            }
+        }
+
+        [Fact]
         public void GetProfileMatchesExactlyAndAddDropsNull()
         {
             FtpProfile alpha = MakeProfile("Alpha", 21);
