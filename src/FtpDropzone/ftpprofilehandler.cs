@@ -98,9 +98,10 @@ namespace FtpDropzone
             try
             {
                 XmlSerializer xs = new XmlSerializer(typeof(List<FtpProfile>));
-                StreamWriter xw = new StreamWriter(ConfigFilename);
-                xs.Serialize(xw, _profileList);
-                xw.Close();
+                using (StreamWriter xw = new StreamWriter(ConfigFilename))
+                {
+                    xs.Serialize(xw, _profileList);
+                }
                 return true;
             }
             catch (Exception e)
