@@ -61,13 +61,15 @@ namespace Tools
             {
                 try
                 {
-                    FileStream fs = new FileStream(LogFile, FileMode.Append);
-                    byte[] buffer = Encoding.UTF8.GetBytes(String.Format("{0} {1} {2}{3}", DateTime.Now.ToString(TimeFormat), component, message, Environment.NewLine));
-                    fs.Write(buffer, 0, buffer.Length);
-                    // The position after appending equals the file size, so no separate size
-                    // lookup is needed.
-                    long position = fs.Position;
-                    fs.Close();
+                    long position;
+                    using (FileStream fs = new FileStream(LogFile, FileMode.Append))
+                    {
+                        byte[] buffer = Encoding.UTF8.GetBytes(String.Format("{0} {1} {2}{3}", DateTime.Now.ToString(TimeFormat), component, message, Environment.NewLine));
+                        fs.Write(buffer, 0, buffer.Length);
+                        // The position after appending equals the file size, so no separate size
+                        // lookup is needed.
+                        position = fs.Position;
+                    }
 
                     // Zero means no size limit.
                     if (MaxFileSize != 0)
