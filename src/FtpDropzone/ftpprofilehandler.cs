@@ -134,7 +134,7 @@ namespace FtpDropzone
             }
             set
             {
-                _profileList[index] = value; ;
+                _profileList[index] = value;
             }
         }
 
